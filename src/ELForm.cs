@@ -290,9 +290,8 @@ namespace BrabeLix
 						if(xmlread.Name=="operationType")
 						{
 							string sItem =xmlread.ReadElementString();
-							// FindString matches by prefix, ignoring case, so a type that is a
-							// prefix of an existing entry is not added.
-							if(operationCombBox.FindString(sItem)<0)
+							// Skips only a type already listed under the same name.
+							if(operationCombBox.FindStringExact(sItem)<0)
 								operationCombBox.Items.Add(sItem);
 						}
 					}
