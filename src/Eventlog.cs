@@ -108,7 +108,7 @@ namespace BrabeLix
 		{
 			if(bPrompt)
 			{
-				String sm=String.Format("{0:yyyy年MM月dd点}",dt)+"以前的日志将都将被删除！\n您确定吗？";
+				String sm=String.Format("{0:yyyy年MM月dd日HH点}",dt)+"以前的日志将都将被删除！\n您确定吗？";
 				// No and Cancel both abort.
 				if (MessageBox.Show(sm,"警告",MessageBoxButtons.YesNoCancel,
 					MessageBoxIcon.Question)!=DialogResult.Yes)	return;
