@@ -216,6 +216,7 @@ namespace BrabeLix
 				Sb.Text = "没有这个日期的日志。";
 				return;	//文件不存在
 			}
+			XmlTextReader xmlread = null;
 			try
 			{
 				Sb.Text = "正在读取日志文件......";
@@ -226,7 +227,7 @@ namespace BrabeLix
 				string sType = "";
 				strFile = Eventlog.GetXMLFileName(dtp_sd.Value);
 				logfile = Path.GetFileName(strFile);
-				XmlTextReader xmlread = new XmlTextReader(strFile);
+				xmlread = new XmlTextReader(strFile);
 				xmlread.XmlResolver = null;
 				string sc = operationCombBox.Text;
 				// Index 0 is the all-types entry, which lists every event.
@@ -270,12 +271,14 @@ namespace BrabeLix
 			}
 			catch(Exception e)
 			{
+				if(xmlread!=null)	xmlread.Close();
 				Sb.Text = e.Message;
 			}
 
 		}
 		private bool initComboBox()
 		{
+			XmlTextReader xmlread = null;
 			try
 			{
 				this.operationCombBox.Items.Clear();
@@ -283,7 +286,7 @@ namespace BrabeLix
 				logfile = Path.GetFileName(Eventlog.GetXMLFileName(dtp_sd.Value));
 				if(System.IO.File.Exists(logdir+logfile))
 				{
-					XmlTextReader xmlread = new XmlTextReader(logdir+logfile);
+					xmlread = new XmlTextReader(logdir+logfile);
 					xmlread.XmlResolver = null;
 					while(xmlread.Read())
 					{
@@ -307,6 +310,7 @@ namespace BrabeLix
 			}
 			catch
 			{
+				if(xmlread!=null)	xmlread.Close();
 				return false;
 			}
 			return true;
@@ -317,10 +321,13 @@ namespace BrabeLix
 			search();
 		}
 		/// <summary>
-		/// Called by Eventlog after each successful write while this window exists.
+		/// Called by Eventlog after each successful write while this window exists; the event is
+		/// shown only while the current hour and all types or its type are shown.
 		/// </summary>
 		public void addNewLogScreen(string date,string type,string contend)
 		{
+			if(logfile!=Path.GetFileName(Eventlog.GetXMLFileName(DateTime.Now)))	return;
+			if(operationCombBox.SelectedIndex!=0 && type!=operationCombBox.Text)	return;
 			lvi = new ListViewItem(date);
 			lvi.SubItems.Add(type);
 			lvi.SubItems.Add(contend);

@@ -117,6 +117,13 @@ namespace BrabeLix.Tests
 			Find<DateTimePicker>(viewer, "dtp_sd").Value = DateTime.Now.AddHours(-1);
 			Assert.Empty(viewer.lv.Items);
 			Assert.Equal("没有这个日期的日志。", Find<StatusBar>(viewer, "Sb").Text);
+
+			// A broken file shows the error, and the viewer does not keep it open.
+			string broken = FileOf(DateTime.Now.AddHours(-2));
+			File.WriteAllText(broken, "<SystemLog><Event>");
+			Find<DateTimePicker>(viewer, "dtp_sd").Value = DateTime.Now.AddHours(-2);
+			Assert.Contains("Event", Find<StatusBar>(viewer, "Sb").Text);
+			File.WriteAllText(broken, "");
 		}
 
 		[Fact]
@@ -159,14 +166,24 @@ namespace BrabeLix.Tests
 		}
 
 		[Fact]
-		public void OpenViewer_ShowsANewEventAtOnce()
+		public void OpenViewer_ShowsANewEventAtOnce_WhileItsHourAndTypeAreShown()
 		{
 			ELForm viewer = OpenViewer();
 			Assert.Empty(viewer.lv.Items);
 
-			log.WriteNewlog("登录", "用户 admin 登录");
+			log.WriteNewlog("登录", "a");
+			Assert.Equal(new[] { "a" }, Column(viewer, 2));
 
-			Assert.Equal(new[] { "登录" }, Column(viewer, 1));
+			DateTimePicker hour = Find<DateTimePicker>(viewer, "dtp_sd");
+			hour.Value = DateTime.Now.AddHours(-1);
+			log.WriteNewlog("登录", "b");
+			Assert.Empty(viewer.lv.Items);
+
+			hour.Value = DateTime.Now;
+			Find<ComboBox>(viewer, "operationCombBox").SelectedItem = "登录";
+			log.WriteNewlog("退出", "c");
+			log.WriteNewlog("登录", "d");
+			Assert.Equal(new[] { "a", "b", "d" }, Column(viewer, 2));
 		}
 
 		[Fact]
