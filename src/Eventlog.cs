@@ -132,8 +132,14 @@ namespace BrabeLix
 					// is kept.
 					if(sFileName.CompareTo(sDt)<0)
 					{
-						File.Delete(strDir+sFileName+".xml");
-						count++;
+						// A file that cannot be deleted is skipped and not counted.
+						try
+						{
+							File.Delete(strDir+sFileName+".xml");
+							count++;
+						}
+						catch
+						{}
 					}
 				}
 			}

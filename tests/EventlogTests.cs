@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -37,6 +38,12 @@ namespace BrabeLix.Tests
 		{
 			Directory.CreateDirectory(XServerParam.LogDir);
 			foreach (string f in files) File.WriteAllText(f, "");
+		}
+
+		/// <summary>Sets or clears the immutable flag, which stops even root deleting the file.</summary>
+		private static void Chattr(string flag, string file)
+		{
+			using (Process p = Process.Start("chattr", flag + " " + file)) p.WaitForExit();
 		}
 
 		private static T Find<T>(Form form, string name) where T : Control
@@ -207,11 +214,15 @@ namespace BrabeLix.Tests
 				DateTime picked = Find<DateTimePicker>(dialog, "TimerPicker").Value;
 				Assert.InRange(DateTime.Now.AddDays(-7) - picked, TimeSpan.Zero, TimeSpan.FromMinutes(1));
 
-				string before = FileOf(picked.AddHours(-1)), after = FileOf(picked.AddHours(1));
-				Touch(before, after);
-				Eventlog.DeleteLogFile(picked, false);
-				Assert.False(File.Exists(before));
-				Assert.True(File.Exists(after));
+				string[] before = { FileOf(picked.AddHours(-1)), FileOf(picked.AddHours(-2)), FileOf(picked.AddHours(-3)) };
+				string after = FileOf(picked.AddHours(1));
+				Touch(before.Concat(new[] { after }).ToArray());
+				// The first listed file that is due cannot be deleted; the rest still are.
+				string stuck = Directory.GetFiles(XServerParam.LogDir).First(before.Contains);
+				Chattr("+i", stuck);
+				try { Eventlog.DeleteLogFile(picked, false); }
+				finally { Chattr("-i", stuck); }
+				Assert.Equal(new[] { stuck, after }, before.Concat(new[] { after }).Where(File.Exists));
 			}
 		}
 	}
