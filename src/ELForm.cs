@@ -324,13 +324,13 @@ namespace BrabeLix
 		/// Called by Eventlog after each successful write while this window exists; the event is
 		/// shown only while the current hour and all types or its type are shown.
 		/// </summary>
-		public void addNewLogScreen(string date,string type,string contend)
+		public void addNewLogScreen(string date,string type,string content)
 		{
 			if(logfile!=Path.GetFileName(Eventlog.GetXMLFileName(DateTime.Now)))	return;
 			if(operationCombBox.SelectedIndex!=0 && type!=operationCombBox.Text)	return;
 			lvi = new ListViewItem(date);
 			lvi.SubItems.Add(type);
-			lvi.SubItems.Add(contend);
+			lvi.SubItems.Add(content);
 			lv.Items.Add(lvi);
 			lv.Refresh();
 			lv.Update();
