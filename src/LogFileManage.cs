@@ -15,7 +15,7 @@ namespace BrabeLix
 		private System.Windows.Forms.DateTimePicker TimerPicker;
 		private System.Windows.Forms.Button buttonClear;
 		private System.Windows.Forms.Button buttonClose;
-		private System.Windows.Forms.Label labelPromopt;
+		private System.Windows.Forms.Label labelPrompt;
 		private System.ComponentModel.Container components = null;
 
 		public LogFileManage(int nLogDeleteIntervalDays)
@@ -44,7 +44,7 @@ namespace BrabeLix
 		{
 			this.label1 = new System.Windows.Forms.Label();
 			this.TimerPicker = new System.Windows.Forms.DateTimePicker();
-			this.labelPromopt = new System.Windows.Forms.Label();
+			this.labelPrompt = new System.Windows.Forms.Label();
 			this.buttonClear = new System.Windows.Forms.Button();
 			this.buttonClose = new System.Windows.Forms.Button();
 			this.SuspendLayout();
@@ -68,17 +68,17 @@ namespace BrabeLix
 			this.TimerPicker.Size = new System.Drawing.Size(192, 21);
 			this.TimerPicker.TabIndex = 1;
 			// 
-			// labelPromopt
+			// labelPrompt
 			// 
-			this.labelPromopt.BackColor =System.Drawing.Color.Transparent;
-			this.labelPromopt.Font = new System.Drawing.Font("宋体", 9F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((System.Byte)(134)));
-			this.labelPromopt.ForeColor =System.Drawing.Color.Red;
-			this.labelPromopt.Location = new System.Drawing.Point(120, 64);
-			this.labelPromopt.Name = "labelPromopt";
-			this.labelPromopt.Size = new System.Drawing.Size(192, 24);
-			this.labelPromopt.TabIndex = 2;
-			this.labelPromopt.Text = "* 该日期以前的日志将会被清除";
-			this.labelPromopt.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+			this.labelPrompt.BackColor =System.Drawing.Color.Transparent;
+			this.labelPrompt.Font = new System.Drawing.Font("宋体", 9F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((System.Byte)(134)));
+			this.labelPrompt.ForeColor =System.Drawing.Color.Red;
+			this.labelPrompt.Location = new System.Drawing.Point(120, 64);
+			this.labelPrompt.Name = "labelPrompt";
+			this.labelPrompt.Size = new System.Drawing.Size(192, 24);
+			this.labelPrompt.TabIndex = 2;
+			this.labelPrompt.Text = "* 该日期以前的日志将会被清除";
+			this.labelPrompt.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			// 
 			// buttonClear
 			// 
@@ -109,7 +109,7 @@ namespace BrabeLix
 			this.ControlBox = false;
 			this.Controls.Add(this.buttonClose);
 			this.Controls.Add(this.buttonClear);
-			this.Controls.Add(this.labelPromopt);
+			this.Controls.Add(this.labelPrompt);
 			this.Controls.Add(this.TimerPicker);
 			this.Controls.Add(this.label1);
 			this.FormBorderStyle =System.Windows.Forms.FormBorderStyle.FixedDialog;
