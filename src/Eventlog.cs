@@ -41,10 +41,9 @@ namespace BrabeLix
 					//创建XML文件
 
 					//首先删除过期的日志文件
-					DateTime tt = DateTime.Now;
 					// The purge runs only when an hour's first event creates its file, so at most
 					// once per hour.
-					DeleteLogFile(tt.AddDays(-XServerParam.nLogDeleteIntervalDays),false);
+					DeleteLogFile(DateTime.Now.AddDays(-XServerParam.nLogDeleteIntervalDays),false);
 
 					XmlTextWriter twriter = new XmlTextWriter(XmlFile,System.Text.Encoding.Unicode);  
 					twriter.WriteStartDocument();
